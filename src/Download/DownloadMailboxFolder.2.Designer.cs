@@ -1,4 +1,4 @@
-namespace ZenvoTec.Download
+namespace ZenvoTec
 {
     partial class DownloadMailboxFolder
     {

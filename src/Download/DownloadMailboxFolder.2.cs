@@ -19,7 +19,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-namespace ZenvoTec.Download
+namespace ZenvoTec
 {
     public partial class DownloadMailboxFolder : Form
     {
@@ -2956,7 +2956,7 @@ namespace ZenvoTec.Download
                         {
                             // Opens the destination directory in the shell. This also happens
                             // after a migration whenever a directory was browsed earlier.
-                            System.Diagnostics.Process.Start(destinationPath);
+                            try { System.Diagnostics.Process.Start(destinationPath); } catch { }
                         }
                         prStatus.Text = "File Conversion process has been completed";
                     });
@@ -2970,7 +2970,7 @@ namespace ZenvoTec.Download
                     objectListView1.Enabled = true;
                     if (!string.IsNullOrEmpty(destinationPath))
                     {
-                        System.Diagnostics.Process.Start(destinationPath);
+                        try { System.Diagnostics.Process.Start(destinationPath); } catch { }
                     }
                     prStatus.Text = "File Conversion process has been completed";
                 }

@@ -2644,7 +2644,7 @@ namespace ZenvoTec.Download
 
                                 if (_access_paramiter_temp._delete_action)
                                 {
-                                    authResult = _access_paramiter_temp.authResult = _access_paramiter.GetAccessToken(_access_paramiter_temp).Result;
+                                    authResult = _access_paramiter_temp.authResult = _access_paramiter_temp.GetAccessToken(_access_paramiter_temp).Result;
                                 }
                                 else
                                 {
@@ -3486,7 +3486,7 @@ namespace ZenvoTec.Download
 
                         if (!string.IsNullOrEmpty(destinationPath))
                         {
-                            System.Diagnostics.Process.Start(destinationPath);
+                            try { System.Diagnostics.Process.Start(destinationPath); } catch { }
                         }
 
                         prstatus.Text = "File Conversion process has been completed";
@@ -3502,7 +3502,7 @@ namespace ZenvoTec.Download
 
                     if (!string.IsNullOrEmpty(destinationPath))
                     {
-                        System.Diagnostics.Process.Start(destinationPath);
+                        try { System.Diagnostics.Process.Start(destinationPath); } catch { }
                     }
 
                     prstatus.Text = "File Conversion process has been completed";
