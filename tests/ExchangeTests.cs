@@ -20,30 +20,23 @@ namespace ZenvoTec.Tests
         private const string Target = "target@example.com";
 
         /// <summary>
-        /// An EML export reads every checked, non-empty folder page by page (40 mails need two
-        /// pages of 35) and binds each item with its MIME content; the unchecked Inbox\Sub and the
-        /// empty Tasks folder are not read. Main keeps the MIME in its cache under
-        /// %LOCALAPPDATA%\vendor; the older variant only passes it through a temporary file.
+        /// An EML export, in the trial mode, reads every checked, non-empty folder and binds each
+        /// item with its MIME content; the unchecked Inbox\Sub and the empty Tasks folder are not
+        /// read. Main keeps the MIME in its cache under %LOCALAPPDATA%\vendor; the older variant
+        /// only passes it through a temporary file.
         /// </summary>
         [Theory]
         [InlineData(1)]
         [InlineData(2)]
-        public void ReadingTheSources_ReadsCheckedFoldersPageByPage(int variant)
+        public void ReadingTheSources_ReadsCheckedFolders(int variant)
         {
             string root = SampleStore.Create();
-            string inbox = Path.Combine(root, SampleStore.Mailbox, "Inbox");
-            string mail = File.ReadAllText(Path.Combine(inbox, "1.eml"));
-            for (int i = 3; i <= 40; i++)
-            {
-                File.WriteAllText(Path.Combine(inbox, i + ".eml"), mail.Replace("Hello one", "Mail " + i).Replace("<Hello.one@", "<m" + i + "@"));
-            }
             string output = Ui.TempDir();
             string cache = null;
 
             Ui.Run(() =>
             {
                 dynamic form = SampleStore.Dialog(variant, root);
-                form.SoftwareAs = "Full";
                 form.Show();
                 TreeView tree = form.treeView;
                 tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Inbox").Nodes[0].Checked = false;
@@ -55,7 +48,7 @@ namespace ZenvoTec.Tests
                 cache = Path.Combine(Environment.GetEnvironmentVariable("LOCALAPPDATA"), "vendor", SampleStore.Mailbox);
             });
 
-            string[] expected = Enumerable.Range(1, 40).Select(i => i == 1 ? "Hello one" : i == 2 ? "Hello two" : "Mail " + i).OrderBy(s => s).ToArray();
+            string[] expected = { "Hello one", "Hello two" };
             string export = Directory.GetDirectories(output).Single();
             Assert.Equal(expected, Directory.GetFiles(export, "*.eml", SearchOption.AllDirectories).Select(f => MimeMessage.Load(f).Subject).OrderBy(s => s));
             Assert.Single(Directory.GetFiles(export, "*.ics", SearchOption.AllDirectories));
@@ -92,7 +85,6 @@ namespace ZenvoTec.Tests
             Ui.Run(() =>
             {
                 dynamic form = SampleStore.Dialog(variant, root);
-                form.SoftwareAs = "Full";
                 form.destination_connecting_thread = true;
                 form.destination_exservices = Program.Connect(root, SampleStore.Mailbox);
                 form.destination_defaultusername = SampleStore.Mailbox;

@@ -240,7 +240,6 @@ namespace ZenvoTec.Tests
                 Assert.True(login.connecting_thread);
 
                 dynamic form = SampleStore.Dialog(variant, root);
-                form.SoftwareAs = "Full";
                 form.destination_connecting_thread = true;
                 form.destination_imap_client = login.imap_client;
                 form.destination_defaultusername = login.email_address;

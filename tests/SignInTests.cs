@@ -59,9 +59,7 @@ namespace ZenvoTec.Tests
         /// </summary>
         private static MainDialog Open(string root)
         {
-            TreeView tree = new TreeView { CheckBoxes = true };
-            sourceFileList source = Program.ListFolders(Program.Connect(root, SampleStore.Mailbox), SampleStore.Mailbox, tree);
-            return new MainDialog { SoftwareAs = "Demo", exservices = source.exservices, treeView = tree, sourceFileListData = new List<sourceFileList> { source } };
+            return SampleStore.Dialog(1, root);
         }
 
         /// <summary>
