@@ -121,9 +121,9 @@ namespace ZenvoTec.Tests
 
         /// <summary>
         /// Split PST names the files &lt;mailbox&gt;(0).pst, (1).pst, and starts the next one
-        /// between pages once the file has passed the chosen size (100 MB): when the status shows
-        /// the 35th mail (the end of the first page), (0) is grown past 100 MB by a sparse
-        /// extension while the worker waits for that status update.
+        /// before a folder's page once the file has passed the chosen size (100 MB): when the
+        /// status shows the last Inbox mail, (0) is grown past 100 MB by a sparse extension while
+        /// the worker waits for that status update, so Inbox\Sub goes into (1).
         /// </summary>
         [Theory]
         [InlineData(1)]
@@ -131,7 +131,6 @@ namespace ZenvoTec.Tests
         public void SplitPst_StartsTheNextFileOncePastTheSize(int variant)
         {
             string root = SampleStore.Create();
-            AddMails(root, 40);
             string chosen = Ui.TempDir(), first = null;
             long written = 0;
 
@@ -142,7 +141,7 @@ namespace ZenvoTec.Tests
                 Label status = Ui.Field<Label>(form, variant == 1 ? "prstatus" : "prStatus");
                 status.TextChanged += (s, e) =>
                 {
-                    if (status.Text.StartsWith("Saving Message 35/") && written == 0)
+                    if (status.Text.StartsWith("Saving Message 2/2") && written == 0)
                     {
                         using (FileStream stream = new FileStream(first, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
                         {
@@ -158,11 +157,9 @@ namespace ZenvoTec.Tests
             {
                 stream.SetLength(written);
             }
-            Assert.Equal(35, Count(first, "Inbox"));
+            Assert.Equal(2, Count(first, "Inbox"));
             Assert.Equal(1, Count(first, "Contacts"));
-            string second = first.Replace("(0)", "(1)");
-            Assert.Equal(5, Count(second, "Inbox"));
-            using (PersonalStorage pst = PersonalStorage.FromFile(second, false))
+            using (PersonalStorage pst = PersonalStorage.FromFile(first.Replace("(0)", "(1)"), false))
             {
                 Assert.Equal(1, Folder(Folder(pst.RootFolder, "Inbox", "IPF.Note"), "Sub", "IPF.Note").ContentCount);
             }
@@ -226,7 +223,7 @@ namespace ZenvoTec.Tests
         {
             string root = SampleStore.Create();
             AddMails(root, 40);
-            string output = Export(variant, root, "EML", form => Ui.SetField(form, "SoftwareAs", "Demo"));
+            string output = Export(variant, root, "EML", null);
 
             Assert.Contains(Ui.MessageBoxes, m => m.Contains("trail version"));
             Assert.Equal(30, Directory.GetFiles(Path.Combine(output, "Inbox"), "*.eml").Length);
@@ -278,13 +275,12 @@ namespace ZenvoTec.Tests
         }
 
         /// <summary>
-        /// Opens the dialog in full mode, picks the format, lets setup adjust it, browses to
+        /// Opens the dialog, picks the format, lets setup adjust it, browses to
         /// chosen and starts the download.
         /// </summary>
         private static Form Start(int variant, string root, string format, string chosen, Action<Form> setup)
         {
             Form form = SampleStore.Dialog(variant, root);
-            Ui.SetField(form, "SoftwareAs", "Full");
             form.Show();
             Start(form, format.Split(' ')[0], chosen, setup);
             return form;

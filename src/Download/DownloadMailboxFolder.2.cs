@@ -2419,6 +2419,7 @@ namespace ZenvoTec
         /// </summary>
         private async void bw_DoWorkSaveMailbox(object sender, DoWorkEventArgs e)
         {
+            try {
             FindItemsResults<Item> findResults = null;
 
             if (progressBar1.InvokeRequired)
@@ -2748,7 +2749,7 @@ namespace ZenvoTec
                                                                 SourceFolderPath = PathCombine(destinationPath, folderPath.Replace("|||", "-"));
                                                                 System.IO.Directory.CreateDirectory(SourceFolderPath);
                                                             }
-                                                            else if (export_mode == "vcf")
+                                                            else if (export_mode == "vcf" || export_mode == "ics" || export_mode == "html")
                                                             {
                                                                 SourceFolderPath = PathCombine(destinationPath, folderPath.Replace("|||", "-"));
                                                                 System.IO.Directory.CreateDirectory(SourceFolderPath);
@@ -3008,6 +3009,8 @@ namespace ZenvoTec
             {
                 MessageBox.Show("File Conversion process has been completed", "Notification Message!");
             }
+            // Cancel closes the form while the worker runs, so its last Invoke calls can fail.
+            } catch (InvalidOperationException) { }
         }
 
         /// <summary>

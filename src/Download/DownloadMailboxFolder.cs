@@ -2986,6 +2986,7 @@ namespace ZenvoTec.Download
         /// </summary>
         private async void bw_DoWorkSaveMailbox(object sender, DoWorkEventArgs e)
         {
+            try {
             FindItemsResults<Item> findResults = null;
             ItemView view = null;
 
@@ -3282,7 +3283,7 @@ namespace ZenvoTec.Download
                                                                 SourceFolderPath = SourceFolderPath.Replace("|||", "-");
                                                                 Directory.CreateDirectory(SourceFolderPath);
                                                             }
-                                                            else if (export_mode == "vcf")
+                                                            else if (export_mode == "vcf" || export_mode == "ics")
                                                             {
                                                                 SourceFolderPath = destinationPath + @"\" + source_folderPath;
                                                                 SourceFolderPath = SourceFolderPath.Replace("|||", "-");
@@ -3533,6 +3534,8 @@ namespace ZenvoTec.Download
             {
                 MessageBox.Show("File Conversion process has been completed", "Notification Message!");
             }
+            // Cancel closes the form while the worker runs, so its last Invoke calls can fail.
+            } catch (InvalidOperationException) { }
         }
 
         /// <summary>

@@ -95,7 +95,9 @@ namespace Aspose.Email
                 {
                     foreach (string v in SplitOutsideQuotes(parts[i].Substring(eq + 1), ','))
                     {
-                        cl.Params[key].Add(v.Trim('"'));
+                        // vCard 4 may quote a TYPE list: TYPE="work,voice".
+                        if (key.Equals("TYPE", StringComparison.OrdinalIgnoreCase)) cl.Params[key].AddRange(v.Trim('"').Split(','));
+                        else cl.Params[key].Add(v.Trim('"'));
                     }
                 }
             }

@@ -25,7 +25,7 @@ sed -e "s|@DIR@|$DIR|g" -e "s|@PORT@|$PORT|g" \
     -e "s|@UID@|$(id -u $MAIL_USER)|g" -e "s|@GID@|$(id -g $MAIL_USER)|g" \
     "$HERE/dovecot.conf" > "$DIR/dovecot.conf"
 
-/usr/sbin/dovecot -c "$DIR/dovecot.conf"
+/usr/sbin/dovecot -c "$DIR/dovecot.conf" </dev/null >>"$DIR/dovecot.log" 2>&1
 
 i=0
 until (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null; do
