@@ -19,6 +19,7 @@ namespace ZenvoTec.Tests
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private static readonly HashSet<Form> answered = new HashSet<Form>();
+        private static readonly List<string> made = new List<string>();
         private static string nextBrowse;
         private static Thread watcher;
 
@@ -51,7 +52,8 @@ namespace ZenvoTec.Tests
                 }
                 finally
                 {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    // Boxes that workers show belong to their own threads and close themselves.
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToArray())
                     {
                         form.Dispose();
                     }
@@ -141,12 +143,20 @@ namespace ZenvoTec.Tests
         }
 
         /// <summary>
-        /// A new empty folder under the system's temporary folder.
+        /// A new empty folder under the system's temporary folder, removed when the tests end.
         /// </summary>
         public static string TempDir()
         {
             string path = Path.Combine(Path.GetTempPath(), "zt-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(path);
+            lock (made)
+            {
+                if (made.Count == 0)
+                {
+                    AppDomain.CurrentDomain.DomainUnload += (s, e) => made.ForEach(dir => { try { Directory.Delete(dir, true); } catch (Exception) { } });
+                }
+                made.Add(path);
+            }
             return path;
         }
 
