@@ -28,6 +28,20 @@ namespace Aspose.Email
         }
 
         /// <summary>
+        /// The message's bytes with LF line ends, as mbox and emlx files keep them.
+        /// </summary>
+        internal static byte[] UnixBytes(MimeMessage mime)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                FormatOptions format = FormatOptions.Default.Clone();
+                format.NewLineFormat = NewLineFormat.Unix;
+                mime.WriteTo(format, stream);
+                return stream.ToArray();
+            }
+        }
+
+        /// <summary>
         /// Loads a MIME (.eml) file.
         /// </summary>
         public static MailMessage Load(string path)

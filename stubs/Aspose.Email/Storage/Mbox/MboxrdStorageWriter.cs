@@ -48,14 +48,7 @@ namespace Aspose.Email.Storage.Mbox
             if (stream == null) throw new ObjectDisposedException(nameof(MboxrdStorageWriter));
             MimeMessage mime = message.Mime;
 
-            byte[] body;
-            using (MemoryStream ms = new MemoryStream())
-            {
-                FormatOptions format = FormatOptions.Default.Clone();
-                format.NewLineFormat = NewLineFormat.Unix;
-                mime.WriteTo(format, ms);
-                body = ms.ToArray();
-            }
+            byte[] body = MailMessage.UnixBytes(mime);
 
             // Latin-1 maps bytes to chars one to one, so the quoting keeps 8-bit content intact.
             string text = FromLine.Replace(Latin1.GetString(body), ">$0");
