@@ -53,7 +53,6 @@ namespace ZenvoTec.Download
             this.listBoxMailboxes.Name = "listBoxMailboxes";
             this.listBoxMailboxes.Size = new System.Drawing.Size(354, 173);
             this.listBoxMailboxes.TabIndex = 1;
-            this.listBoxMailboxes.DoubleClick += new System.EventHandler(this.listBoxMailboxes_DoubleClick);
             // 
             // buttonOK
             // 

@@ -98,13 +98,5 @@ namespace ZenvoTec.Download
             DialogResult = DialogResult.Cancel;
             Close();
         }
-
-        private void listBoxMailboxes_DoubleClick(object sender, EventArgs e)
-        {
-            if (listBoxMailboxes.SelectedItem != null)
-            {
-                buttonOK_Click(sender, e);
-            }
-        }
     }
 }

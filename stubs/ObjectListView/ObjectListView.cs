@@ -135,7 +135,6 @@ namespace BrightIdeasSoftware
                     if (row.RowObject == model)
                     {
                         row.Checked = false;
-                        SetAspect(model, CheckedAspectName, false);
                     }
                 }
             }
