@@ -32,7 +32,7 @@ namespace ZenvoTec.Example
             TreeView tree = new TreeView { CheckBoxes = true };
             sourceFileList source = ListFolders(Connect(store, mailbox), mailbox, tree);
 
-            DownloadMailboxFolder form = new DownloadMailboxFolder();
+            ZenvoTec.Download.DownloadMailboxFolder form = new ZenvoTec.Download.DownloadMailboxFolder();
             // The trial mode: nothing sets "Full".
             form.SoftwareAs = "Demo";
             form.exservices = source.exservices;

@@ -20,6 +20,32 @@ namespace ZenvoTec.Tests
         private const string Target = "target@example.com";
 
         /// <summary>
+        /// The example's start command, without a flag, opens the main dialog (not the older
+        /// variant of the same name) on the sample mailbox.
+        /// </summary>
+        [Fact]
+        public void ExampleStart_OpensMainDialog()
+        {
+            string root = SampleStore.Create();
+            Form opened = null;
+
+            Ui.Run(() =>
+            {
+                Timer timer = new Timer { Interval = 200 };
+                timer.Tick += (sender, e) =>
+                {
+                    timer.Stop();
+                    opened = Application.OpenForms[0];
+                    opened.Close();
+                };
+                timer.Start();
+                Program.Main(new[] { root, SampleStore.Mailbox });
+            });
+
+            Assert.IsType<ZenvoTec.Download.DownloadMailboxFolder>(opened);
+        }
+
+        /// <summary>
         /// An EML export, in the trial mode, reads every checked, non-empty folder and binds each
         /// item with its MIME content; the unchecked Inbox\Sub and the empty Tasks folder are not
         /// read. Main keeps the MIME in its cache under %LOCALAPPDATA%\vendor; the older variant

@@ -202,7 +202,8 @@ namespace ZenvoTec.Tests
         }
 
         /// <summary>
-        /// The help button hands the help page's address to Process.Start.
+        /// The help button hands the help page's address to Process.Start, and the dialog
+        /// stays open when nothing can open it.
         /// </summary>
         [Fact]
         public void HelpButtonOpensHelpPage()
@@ -218,7 +219,6 @@ namespace ZenvoTec.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(browser));
             File.WriteAllText(browser, "#!/bin/sh\necho \"$0\" > '" + log + "'\n");
             Process.Start("chmod", "+x '" + browser + "'").WaitForExit();
-            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
 
             try
             {
@@ -226,6 +226,10 @@ namespace ZenvoTec.Tests
                 {
                     Form form = Open(SampleStore.Create());
                     form.Show();
+                    // With no browser, Process.Start fails and the dialog stays open.
+                    Ui.Click(form, "button15");
+                    Assert.False(form.IsDisposed);
+                    Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
                     Ui.Click(form, "button15");
                     Ui.WaitUntil(() => File.Exists(log) && File.ReadAllText(log).Length > 0);
                 });

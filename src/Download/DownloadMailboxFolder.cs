@@ -3712,7 +3712,7 @@ namespace ZenvoTec.Download
         /// </summary>
         private void button15_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start("https://www.vendor.example/setting/disable-ews-throttling-in-exchange-online.html");
+            try { System.Diagnostics.Process.Start("https://www.vendor.example/setting/disable-ews-throttling-in-exchange-online.html"); } catch { }
         }
     }
 }
