@@ -264,6 +264,8 @@ namespace ZenvoTec
                     this.button1.Invoke(new MethodInvoker(() =>
                     {
                         secuirty_type = cmbSecurity.Text;
+                        // A client left by an earlier attempt is closed before it is replaced.
+                        if (imap_client != null) imap_client.Dispose();
                         imap_client = new Aspose.Email.Clients.Imap.ImapClient();
                         imap_client.Host = txtDomainName.Text;
                         imap_client.Username = txtusername.Text;
@@ -277,6 +279,7 @@ namespace ZenvoTec
                 else
                 {
                     secuirty_type = cmbSecurity.Text;
+                    if (imap_client != null) imap_client.Dispose();
                     imap_client = new Aspose.Email.Clients.Imap.ImapClient();
                     imap_client.Host = txtDomainName.Text;
                     imap_client.Username = txtusername.Text;

@@ -173,6 +173,39 @@ namespace ZenvoTec.Tests
         }
 
         /// <summary>
+        /// Main's item log gives a row marked Error to a mail whose cached copy cannot be
+        /// written and to a contact that the destination refuses.
+        /// </summary>
+        [Fact]
+        public void MigrationIntoExchange_LogsItemsThatFail()
+        {
+            string root = SampleStore.Create();
+            // Where the destination would write its first contact stands a folder.
+            Directory.CreateDirectory(Path.Combine(root, Target, "Contacts", "000001.vcf"));
+            File.WriteAllText(Path.Combine(root, Target, "Contacts", ".folderclass"), "IPF.Contact");
+            string cache = null;
+
+            Ui.Run(() =>
+            {
+                cache = Path.Combine(Environment.GetEnvironmentVariable("LOCALAPPDATA"), "vendor", SampleStore.Mailbox);
+                Directory.CreateDirectory(Path.Combine(cache, "Inbox", ExportTests.Md5(SampleStore.Mailbox + "/Inbox/1.eml") + ".eml"));
+                dynamic form = SampleStore.Dialog(1, root);
+                form.destination_connecting_thread = true;
+                form.destination_exservices = Program.Connect(root, Target);
+                form.destination_defaultusername = Target;
+                form.destination_MailBoxList = new List<string> { Target };
+                form.Show();
+                Ui.Click(form, "buttonDownloadNow");
+                Ui.WaitForMessage("completed");
+            });
+
+            string[] inbox = File.ReadAllLines(Path.Combine(cache, "Inbox", "download-logs_items_2.csv"));
+            Assert.Contains(inbox, r => r.StartsWith(SampleStore.Mailbox + "/Inbox/1.eml,") && r.Contains(",Error,"));
+            Assert.Contains(inbox, r => r.Contains(",Hello two,Inbox,Success,"));
+            Assert.Contains(",Error,error: ", File.ReadAllText(Path.Combine(cache, "Contacts", "download-logs_items_1.csv")));
+        }
+
+        /// <summary>
         /// Closing the mailbox picker with Cancel, or with its window's close box, keeps the
         /// destination mailbox it had.
         /// </summary>

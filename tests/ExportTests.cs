@@ -120,6 +120,35 @@ namespace ZenvoTec.Tests
         }
 
         /// <summary>
+        /// Sibling folders told apart only by a bracketed number keep a folder each, and a task
+        /// is exported with the mail.
+        /// </summary>
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void EmlExport_KeepsNumberedSiblingsAndTasks(int variant)
+        {
+            string root = SampleStore.Create();
+            string box = Path.Combine(root, Box);
+            foreach (string n in new[] { "1", "2" })
+            {
+                Directory.CreateDirectory(Path.Combine(box, "Archive (" + n + ")"));
+                File.WriteAllText(Path.Combine(box, "Archive (" + n + ")", ".folderclass"), "IPF.Note");
+                File.WriteAllText(Path.Combine(box, "Archive (" + n + ")", "1.eml"), File.ReadAllText(Path.Combine(box, "Inbox", "1.eml")).Replace("Hello one", "Archived " + n));
+            }
+            File.WriteAllText(Path.Combine(box, "Tasks", "1.ics"), string.Join("\r\n", "BEGIN:VCALENDAR", "VERSION:2.0", "BEGIN:VTODO",
+                "UID:task-1@example.com", "SUMMARY:Call back", "DESCRIPTION:Ring Dana", "END:VTODO", "END:VCALENDAR", ""));
+
+            string output = Export(variant, root, "EML", null);
+
+            Assert.Equal("Archived 1", MimeMessage.Load(Path.Combine(output, "Archive (1)", "1.eml")).Subject);
+            Assert.Equal("Archived 2", MimeMessage.Load(Path.Combine(output, "Archive (2)", "1.eml")).Subject);
+            MimeMessage task = MimeMessage.Load(Path.Combine(output, "Tasks", "1.eml"));
+            Assert.Equal("Call back", task.Subject);
+            Assert.Contains("Ring Dana", task.TextBody);
+        }
+
+        /// <summary>
         /// Split PST names the files &lt;mailbox&gt;(0).pst, (1).pst, and starts the next one
         /// before a folder's page once the file has passed the chosen size (100 MB): when the
         /// status shows the last Inbox mail, (0) is grown past 100 MB by a sparse extension while
@@ -365,7 +394,7 @@ namespace ZenvoTec.Tests
             return messages;
         }
 
-        private static string Md5(string id)
+        internal static string Md5(string id)
         {
             using (MD5 md5 = MD5.Create())
             {

@@ -273,6 +273,10 @@ namespace ZenvoTec.Tests
                 Assert.Equal(new[] { "Sub mail" }, subjects(client.GetFolder("INBOX/Sub")));
                 Assert.Equal(new[] { "Sub mail" }, subjects(client.GetFolder("Archive/2025")));
                 Assert.Contains("Third body", client.GetFolder("Archive/2025").GetMessage(0).TextBody);
+                // Calendar items and contacts go up as messages carrying them.
+                Assert.Equal(new[] { "Planning meeting" }, subjects(client.GetFolder("Calendar")));
+                Assert.Equal(new[] { "Dana Smith" }, subjects(client.GetFolder("Contacts")));
+                Assert.Contains("FN:Dana Smith", client.GetFolder("Contacts").GetMessage(0).BodyParts.OfType<TextPart>().Single().Text);
             }
         }
     }

@@ -928,9 +928,9 @@ namespace ZenvoTec
                                             message.AddAlternateView(appointment.RequestApointment());
 
                                             MapiMessage item1 = MapiMessage.FromMailMessage(message);
-                                            // Every mode except pst, office365 and msg, including
-                                            // eml, html, pdf, mbox and imap, writes an .ics file
-                                            // named after the item number, for example 7.ics.
+                                            // Every mode except pst, office365, imap and msg,
+                                            // including eml, html, pdf and mbox, writes an .ics
+                                            // file named after the item number, for example 7.ics.
                                             if (export_mode == "pst")
                                             {
                                                 if (currentFolder != null)
@@ -950,6 +950,18 @@ namespace ZenvoTec
                                                     {
                                                         Console.WriteLine(ex.Message);
                                                     }
+                                                }
+                                            }
+                                            else if (export_mode == "imap")
+                                            {
+                                                if (ImapCurrentFolder != null)
+                                                {
+                                                    // IMAP keeps messages only, so the meeting
+                                                    // request is appended as one.
+                                                    String mimepath = PathCombine(Path.GetTempPath(), "appointment.eml");
+                                                    item1.Save(mimepath, Aspose.Email.SaveOptions.DefaultEml);
+                                                    ImapImportMailItems(mimepath);
+                                                    File.Delete(mimepath);
                                                 }
                                             }
                                             else if (export_mode == "ics")
@@ -998,8 +1010,8 @@ namespace ZenvoTec
                                             }
                                             MapiContact contact = MapiContact.FromVCard(vcardPath);
                                             // As for appointments, every mode except pst,
-                                            // office365 and msg writes a vCard named after the
-                                            // item number.
+                                            // office365, imap and msg writes a vCard named after
+                                            // the item number.
                                             if (export_mode == "pst")
                                             {
                                                 if (currentFolder != null)
@@ -1019,6 +1031,22 @@ namespace ZenvoTec
                                                     {
                                                         Console.WriteLine(ex.Message);
                                                     }
+                                                }
+                                            }
+                                            else if (export_mode == "imap")
+                                            {
+                                                if (ImapCurrentFolder != null)
+                                                {
+                                                    // IMAP keeps messages only, so the vCard is
+                                                    // appended as the body of a message named after
+                                                    // the contact.
+                                                    Aspose.Email.MailMessage card = new Aspose.Email.MailMessage();
+                                                    card.Subject = contact.NameInfo.DisplayName;
+                                                    card.AddAlternateView(Aspose.Email.AlternateView.CreateAlternateViewFromString(File.ReadAllText(vcardPath), System.Text.Encoding.UTF8, "text/vcard"));
+                                                    String mimepath = PathCombine(Path.GetTempPath(), "contact.eml");
+                                                    MapiMessage.FromMailMessage(card).Save(mimepath, Aspose.Email.SaveOptions.DefaultEml);
+                                                    ImapImportMailItems(mimepath);
+                                                    File.Delete(mimepath);
                                                 }
                                             }
                                             else if (export_mode == "vcf")
@@ -1049,7 +1077,7 @@ namespace ZenvoTec
                                     {
                                         #region [============Download Mail Item ============================]
                                         PropertySet ps2 = new PropertySet(ItemSchema.MimeContent);
-                                        var mail = Microsoft.Exchange.WebServices.Data.EmailMessage.Bind(this.exservices, item.Id, ps2);
+                                        var mail = Microsoft.Exchange.WebServices.Data.Item.Bind(this.exservices, item.Id, ps2);
                                         // The path is also stored in LocalSourceItemEMLPath so
                                         // that ImportMailItems uploads these same MIME bytes. The
                                         // file must still exist when that runs, which is why it is
@@ -1115,7 +1143,7 @@ namespace ZenvoTec
                                         }
                                         else if (export_mode == "vcf")
                                         {
-                                            String savepath = PathCombine(SourceFolderPath, message_counter + ".vcf");
+                                            String savepath = PathCombine(SourceFolderPath, message_counter + ".eml");
                                             item1.Save(savepath, SaveOptions.DefaultEml);
                                         }
                                         else if (export_mode == "msg")
@@ -1461,7 +1489,7 @@ namespace ZenvoTec
                         String HomeCountryCode = mContact.PhysicalAddresses.HomeAddress.CountryCode;
                         if (!string.IsNullOrEmpty(HomeCountryCode))
                         {
-                            ae_home.CountryOrRegion = ae_home.CountryOrRegion + HomeCountryCode;
+                            ae_home.CountryOrRegion = ae_home.CountryOrRegion ?? HomeCountryCode;
                         }
 
                         String HomePostalCode = mContact.PhysicalAddresses.HomeAddress.PostalCode;
@@ -1800,8 +1828,8 @@ namespace ZenvoTec
         }
 
         /// <summary>
-        /// Copies body, attachments, start, subject, location and end into a new EWS appointment.
-        /// Fields set before a failure are kept, and the save is attempted regardless.
+        /// Copies body, attachments, start, subject, location and end into a new EWS appointment
+        /// and saves it. When the conversion fails, nothing is saved.
         /// </summary>
         private void ImportAppointmentItems(Microsoft.Exchange.WebServices.Data.FolderId folder, MapiMessage message)
         {
@@ -1843,7 +1871,7 @@ namespace ZenvoTec
                 }
                 catch
                 {
-
+                    throw;
                 }
 
                 try
@@ -2678,14 +2706,15 @@ namespace ZenvoTec
                                                             folderPath = folderPath.TrimEnd(' ', '\\');
 
                                                             // [|||] is a character class equal to [|], so the
-                                                            // pattern matches pipes, digits, pipes and deletes a
-                                                            // number that was wrapped in brackets or colons. For
-                                                            // example "Archive (12)" becomes "Archive |||12|||"
-                                                            // and then "Archive ", while "Notes: old" has no
-                                                            // digits and keeps its marker as "Notes||| old".
+                                                            // pattern matches pipes, digits, pipes and brackets
+                                                            // a number that was wrapped in brackets or colons
+                                                            // again. For example "Archive (12)" becomes "Archive
+                                                            // |||12|||" and then "Archive (12)", while "Notes:
+                                                            // old" has no digits and keeps its marker as
+                                                            // "Notes||| old".
                                                             Regex regex = new Regex(@"([|||]+)(\d+)([|||]+)");
 
-                                                            string result = regex.Replace(folderPath, "");
+                                                            string result = regex.Replace(folderPath, "($2)");
                                                             folderPath = result;
 
                                                             if (export_mode == "pst")

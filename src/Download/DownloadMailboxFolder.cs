@@ -1118,6 +1118,19 @@ namespace ZenvoTec.Download
                                                 }
                                             }
                                         }
+                                        else if (export_mode == "imap")
+                                        {
+                                            if (ImapCurrentFolder != null)
+                                            {
+                                                // IMAP keeps messages only, so the meeting request
+                                                // is appended as one, saved beside the cached .ics.
+                                                string exportemlPath = Path.ChangeExtension(LocalSourceItemEMLPath, ".eml");
+                                                msg.Save(exportemlPath, Aspose.Email.SaveOptions.DefaultEml);
+                                                ImapImportMailItems(exportemlPath);
+
+                                                _log1.ItemsStatus = "Success";
+                                            }
+                                        }
                                         else if (export_mode == "ics")
                                         {
                                             string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".ics");
@@ -1148,7 +1161,11 @@ namespace ZenvoTec.Download
                                         _log1.ItemsFolder = folderPath;
                                         _log1.DateTime = DateTime.Now;
                                     }
-                                    catch { }
+                                    catch (Exception ex)
+                                    {
+                                        _log1.ItemsStatus = "Error";
+                                        _log1.comments = ex.Message;
+                                    }
 
                                     // The log row is written even when an earlier step throws,
                                     // because the write sits after the inner catch.
@@ -1200,16 +1217,33 @@ namespace ZenvoTec.Download
                                             {
                                                 try
                                                 {
-                                                    // The returned status string is not checked, so this
-                                                    // branch logs Success whenever no exception escapes.
-                                                    ImportContactItems(dO365ContactCurrentFolder.Id, message);
-                                                    _log1.ItemsStatus = "Success";
+                                                    // The returned status string is "success" or the
+                                                    // error, which the row keeps as its comment.
+                                                    string contactStatus = ImportContactItems(dO365ContactCurrentFolder.Id, message);
+                                                    _log1.ItemsStatus = contactStatus == "success" ? "Success" : "Error";
+                                                    _log1.comments = contactStatus;
                                                 }
                                                 catch (Exception ex)
                                                 {
                                                     _log1.ItemsStatus = "Error";
                                                     _log1.comments = ex.Message;
                                                 }
+                                            }
+                                        }
+                                        else if (export_mode == "imap")
+                                        {
+                                            if (ImapCurrentFolder != null)
+                                            {
+                                                // IMAP keeps messages only, so the vCard is appended
+                                                // as the body of a message named after the contact.
+                                                Aspose.Email.MailMessage card = new Aspose.Email.MailMessage();
+                                                card.Subject = message.NameInfo.DisplayName;
+                                                card.AddAlternateView(Aspose.Email.AlternateView.CreateAlternateViewFromString(File.ReadAllText(LocalSourceItemEMLPath), Encoding.UTF8, "text/vcard"));
+                                                string exportemlPath = Path.ChangeExtension(LocalSourceItemEMLPath, ".eml");
+                                                Aspose.Email.Mapi.MapiMessage.FromMailMessage(card).Save(exportemlPath, Aspose.Email.SaveOptions.DefaultEml);
+                                                ImapImportMailItems(exportemlPath);
+
+                                                _log1.ItemsStatus = "Success";
                                             }
                                         }
                                         else if (export_mode == "vcf")
@@ -1244,14 +1278,17 @@ namespace ZenvoTec.Download
                                         _log1.ItemsSubject = message.NameInfo.DisplayName;
                                         _log1.ItemsFolder = folderPath;
                                         _log1.DateTime = DateTime.Now;
-                                        // Here the log write sits inside the try, so a contact
-                                        // that fails to load or convert writes no row.
                                         logger.Write(_log1);
                                     }
                                     catch(Exception ex)
                                     {
+                                        // A contact that fails to load or convert writes its
+                                        // row here.
                                         _log1.ItemsStatus = "Error";
                                         _log1.comments = ex.Message;
+                                        _log1.ItemsFolder = folderPath;
+                                        _log1.DateTime = DateTime.Now;
+                                        logger.Write(_log1);
                                     }
                                 }
                                 else
@@ -1270,7 +1307,7 @@ namespace ZenvoTec.Download
 
                                         if (!File.Exists(LocalSourceItemEMLPath))
                                         {
-                                            EmailMessage message = EmailMessage.Bind(exservices, item.Id, properties);
+                                            Item message = Item.Bind(exservices, item.Id, properties);
 
                                             using (FileStream fileStream = new FileStream(LocalSourceItemEMLPath, FileMode.Create, FileAccess.Write))
                                             {
@@ -1363,7 +1400,7 @@ namespace ZenvoTec.Download
                                         }
                                         else if (export_mode == "vcf")
                                         {
-                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".vcf");
+                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".eml");
 
                                             msg.Save(exportemlPath, Aspose.Email.SaveOptions.DefaultEml);
 
@@ -1417,8 +1454,13 @@ namespace ZenvoTec.Download
                                         _log1.DateTime = DateTime.Now;
                                         logger.Write(_log1);
                                     }
-                                    catch
+                                    catch (Exception ex)
                                     {
+                                        _log1.ItemsStatus = "Error";
+                                        _log1.comments = ex.Message;
+                                        _log1.ItemsFolder = folderPath;
+                                        _log1.DateTime = DateTime.Now;
+                                        logger.Write(_log1);
                                     }
                                 }
 
@@ -1654,12 +1696,12 @@ namespace ZenvoTec.Download
                         if (mContact.PhysicalAddresses.HomeAddress != null)
                         {
                             // Address is copied first and Street overwrites it when both are
-                            // present. A country code, when present, is appended directly after
-                            // the country text.
+                            // present. A country code, when present, stands in for a missing
+                            // country.
                             if (mContact.PhysicalAddresses.HomeAddress.Address != null) { string ad = mContact.PhysicalAddresses.HomeAddress.Address; if (!string.IsNullOrEmpty(ad)) h.Street = ad; }
                             if (mContact.PhysicalAddresses.HomeAddress.City != null) { string chc = mContact.PhysicalAddresses.HomeAddress.City; if (!string.IsNullOrEmpty(chc)) h.City = chc; }
                             if (mContact.PhysicalAddresses.HomeAddress.Country != null) { string hc = mContact.PhysicalAddresses.HomeAddress.Country; if (!string.IsNullOrEmpty(hc)) h.CountryOrRegion = hc; }
-                            if (mContact.PhysicalAddresses.HomeAddress.CountryCode != null) { string csd = mContact.PhysicalAddresses.HomeAddress.CountryCode; if (!string.IsNullOrEmpty(csd)) h.CountryOrRegion += csd; }
+                            if (mContact.PhysicalAddresses.HomeAddress.CountryCode != null) { string csd = mContact.PhysicalAddresses.HomeAddress.CountryCode; if (!string.IsNullOrEmpty(csd)) h.CountryOrRegion = h.CountryOrRegion ?? csd; }
                             if (mContact.PhysicalAddresses.HomeAddress.PostalCode != null) { string hpc = mContact.PhysicalAddresses.HomeAddress.PostalCode; if (!string.IsNullOrEmpty(hpc)) h.PostalCode = hpc; }
                             if (mContact.PhysicalAddresses.HomeAddress.StateOrProvince != null) { string hsp = mContact.PhysicalAddresses.HomeAddress.StateOrProvince; if (!string.IsNullOrEmpty(hsp)) h.State = hsp; }
                             if (mContact.PhysicalAddresses.HomeAddress.Street != null) { string hs = mContact.PhysicalAddresses.HomeAddress.Street; if (!string.IsNullOrEmpty(hs)) h.Street = hs; }
@@ -1933,8 +1975,8 @@ namespace ZenvoTec.Download
         /// <summary>
         /// Creates an Exchange appointment from a message that Aspose can convert to MapiCalendar,
         /// copying body, attachments, start, subject, location and end, and saves it into folder.
-        /// If the conversion throws, the save is still attempted with no fields set, and every
-        /// error is swallowed.
+        /// A failed conversion is passed on to the caller, and nothing is saved; save errors are
+        /// swallowed.
         /// </summary>
         private void ImportAppointmentItems(FolderId folder, Aspose.Email.Mapi.MapiMessage message)
         {
@@ -1971,7 +2013,7 @@ namespace ZenvoTec.Download
                     wapt.Location = appointment.Location;
                     wapt.End = appointment.EndDate;
                 }
-                catch { }
+                catch { throw; }
 
                 try
                 {
@@ -1986,6 +2028,7 @@ namespace ZenvoTec.Download
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
 
@@ -3222,14 +3265,14 @@ namespace ZenvoTec.Download
                                                             source_folderPath = source_folderPath.Replace("?", "|||");
                                                             source_folderPath = source_folderPath.TrimEnd(new Char[] { ' ', '\\' });
 
-                                                        // Removes a marked number such as "|||2|||": "Inbox
-                                                        // (2)" ends as "Inbox ", while "Work:Q1" keeps
-                                                        // "Work|||Q1", which the file modes turn into
-                                                        // "Work-Q1". Inside the character class the pipes
-                                                        // mean a single '|', so any run of pipes around
-                                                        // digits matches.
+                                                        // Brackets a marked number such as "|||2|||" again:
+                                                        // "Inbox (2)" stays "Inbox (2)", apart from "Inbox",
+                                                        // while "Work:Q1" keeps "Work|||Q1", which the file
+                                                        // modes turn into "Work-Q1". Inside the character
+                                                        // class the pipes mean a single '|', so any run of
+                                                        // pipes around digits matches.
                                                         Regex regex = new Regex(@"([|||]+)(\d+)([|||]+)");
-                                                            source_folderPath = regex.Replace(source_folderPath, "");
+                                                            source_folderPath = regex.Replace(source_folderPath, "($2)");
 
                                                             if (export_mode == "pst")
                                                             {

@@ -42,6 +42,15 @@ namespace Aspose.Email
         }
 
         /// <summary>
+        /// The Subject header.
+        /// </summary>
+        public string Subject
+        {
+            get { return Mime.Subject; }
+            set { Mime.Subject = value; }
+        }
+
+        /// <summary>
         /// Loads a MIME (.eml) file.
         /// </summary>
         public static MailMessage Load(string path)
@@ -94,6 +103,17 @@ namespace Aspose.Email
         {
             Part = part;
             Subject = subject;
+        }
+
+        /// <summary>
+        /// A view of the text content, of the given text media type (such as text/vcard) and
+        /// character set.
+        /// </summary>
+        public static AlternateView CreateAlternateViewFromString(string content, System.Text.Encoding contentEncoding, string mediaType)
+        {
+            TextPart part = new TextPart(MimeKit.ContentType.Parse(mediaType).MediaSubtype);
+            part.SetText(contentEncoding, content);
+            return new AlternateView(part, null);
         }
 
         /// <summary>The media type with its parameters, e.g. text/calendar; method=REQUEST.</summary>

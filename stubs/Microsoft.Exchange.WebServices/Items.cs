@@ -169,6 +169,14 @@ namespace Microsoft.Exchange.WebServices.Data
         }
 
         /// <summary>
+        /// Binds to an item of the store, whatever its type.
+        /// </summary>
+        public static Item Bind(ExchangeService service, ItemId id, PropertySet propertySet)
+        {
+            return Bind<Item>(service, id, propertySet);
+        }
+
+        /// <summary>
         /// Binds to an item of the store as type T; throws when it is missing or of another type.
         /// </summary>
         internal static T Bind<T>(ExchangeService service, ItemId id, PropertySet propertySet) where T : Item
@@ -232,7 +240,7 @@ namespace Microsoft.Exchange.WebServices.Data
             item.Id = new ItemId(Store.RelativeId(service, path));
             if (withMimeContent)
             {
-                item.MimeContent = new MimeContent("UTF-8", File.ReadAllBytes(path));
+                item.MimeContent = new MimeContent("UTF-8", item is Task ? Task.Mime(item.Subject, File.ReadAllText(path)) : File.ReadAllBytes(path));
             }
             return item;
         }
@@ -256,7 +264,7 @@ namespace Microsoft.Exchange.WebServices.Data
         /// <summary>
         /// Binds to a message of the store.
         /// </summary>
-        public static EmailMessage Bind(ExchangeService service, ItemId id, PropertySet propertySet)
+        public static new EmailMessage Bind(ExchangeService service, ItemId id, PropertySet propertySet)
         {
             return Bind<EmailMessage>(service, id, propertySet);
         }
@@ -352,7 +360,7 @@ namespace Microsoft.Exchange.WebServices.Data
         /// <summary>
         /// Binds to an appointment of the store.
         /// </summary>
-        public static Appointment Bind(ExchangeService service, ItemId id, PropertySet propertySet)
+        public static new Appointment Bind(ExchangeService service, ItemId id, PropertySet propertySet)
         {
             return Bind<Appointment>(service, id, propertySet);
         }
@@ -422,6 +430,26 @@ namespace Microsoft.Exchange.WebServices.Data
             get { return ".ics"; }
         }
 
+        /// <summary>
+        /// A task's MIME content, as the service gives it: a message with the task's subject,
+        /// its description as plain text and the VTODO as an alternative text/calendar body.
+        /// </summary>
+        internal static byte[] Mime(string subject, string calendar)
+        {
+            MimeMessage message = new MimeMessage();
+            message.Subject = subject ?? "";
+            message.Body = new MultipartAlternative
+            {
+                new TextPart("plain") { Text = TextCard.Value(TextCard.Unfold(calendar), "DESCRIPTION") ?? "" },
+                new TextPart("calendar") { Text = calendar }
+            };
+            using (MemoryStream ms = new MemoryStream())
+            {
+                message.WriteTo(ms);
+                return ms.ToArray();
+            }
+        }
+
         internal override byte[] Serialize()
         {
             TextCard card = TextCard.Calendar("VTODO");
@@ -477,7 +505,7 @@ namespace Microsoft.Exchange.WebServices.Data
         /// <summary>
         /// Binds to a contact of the store.
         /// </summary>
-        public static Contact Bind(ExchangeService service, ItemId id, PropertySet propertySet)
+        public static new Contact Bind(ExchangeService service, ItemId id, PropertySet propertySet)
         {
             return Bind<Contact>(service, id, propertySet);
         }
