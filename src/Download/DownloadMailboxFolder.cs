@@ -1675,13 +1675,13 @@ namespace ZenvoTec.Download
                 {
                     if (mContact.ProfessionalInfo != null)
                     {
-                        if (mContact.ProfessionalInfo.CompanyName != null) { string ded = mContact.ProfessionalInfo.CompanyName; if (!string.IsNullOrEmpty(ded)) contactItem.CompanyName = ded; }
-                        if (mContact.ProfessionalInfo.DepartmentName != null) { string asd = mContact.ProfessionalInfo.DepartmentName; if (!string.IsNullOrEmpty(asd)) contactItem.Department = asd; }
-                        if (mContact.ProfessionalInfo.ManagerName != null) { string kdk = mContact.ProfessionalInfo.ManagerName; if (!string.IsNullOrEmpty(kdk)) contactItem.Manager = kdk; }
-                        if (mContact.ProfessionalInfo.OfficeLocation != null) { string dm = mContact.ProfessionalInfo.OfficeLocation; if (!string.IsNullOrEmpty(dm)) contactItem.OfficeLocation = dm; }
-                        if (mContact.ProfessionalInfo.Profession != null) { string dkd = mContact.ProfessionalInfo.Profession; if (!string.IsNullOrEmpty(dkd)) contactItem.Profession = dkd; }
-                        if (mContact.ProfessionalInfo.Title != null) { string ddm = mContact.ProfessionalInfo.Title; if (!string.IsNullOrEmpty(ddm)) contactItem.JobTitle = ddm; }
-                        if (mContact.ProfessionalInfo.Assistant != null) { string asm = mContact.ProfessionalInfo.Assistant; if (!string.IsNullOrEmpty(asm)) contactItem.AssistantName = asm; }
+                        if (mContact.ProfessionalInfo.CompanyName != null) { string cn = mContact.ProfessionalInfo.CompanyName; if (!string.IsNullOrEmpty(cn)) contactItem.CompanyName = cn; }
+                        if (mContact.ProfessionalInfo.DepartmentName != null) { string dn = mContact.ProfessionalInfo.DepartmentName; if (!string.IsNullOrEmpty(dn)) contactItem.Department = dn; }
+                        if (mContact.ProfessionalInfo.ManagerName != null) { string mn = mContact.ProfessionalInfo.ManagerName; if (!string.IsNullOrEmpty(mn)) contactItem.Manager = mn; }
+                        if (mContact.ProfessionalInfo.OfficeLocation != null) { string ol = mContact.ProfessionalInfo.OfficeLocation; if (!string.IsNullOrEmpty(ol)) contactItem.OfficeLocation = ol; }
+                        if (mContact.ProfessionalInfo.Profession != null) { string pf = mContact.ProfessionalInfo.Profession; if (!string.IsNullOrEmpty(pf)) contactItem.Profession = pf; }
+                        if (mContact.ProfessionalInfo.Title != null) { string jt = mContact.ProfessionalInfo.Title; if (!string.IsNullOrEmpty(jt)) contactItem.JobTitle = jt; }
+                        if (mContact.ProfessionalInfo.Assistant != null) { string an = mContact.ProfessionalInfo.Assistant; if (!string.IsNullOrEmpty(an)) contactItem.AssistantName = an; }
                     }
 
                     if (mContact.PersonalInfo != null)
@@ -1699,9 +1699,9 @@ namespace ZenvoTec.Download
                             // present. A country code, when present, stands in for a missing
                             // country.
                             if (mContact.PhysicalAddresses.HomeAddress.Address != null) { string ad = mContact.PhysicalAddresses.HomeAddress.Address; if (!string.IsNullOrEmpty(ad)) h.Street = ad; }
-                            if (mContact.PhysicalAddresses.HomeAddress.City != null) { string chc = mContact.PhysicalAddresses.HomeAddress.City; if (!string.IsNullOrEmpty(chc)) h.City = chc; }
+                            if (mContact.PhysicalAddresses.HomeAddress.City != null) { string hct = mContact.PhysicalAddresses.HomeAddress.City; if (!string.IsNullOrEmpty(hct)) h.City = hct; }
                             if (mContact.PhysicalAddresses.HomeAddress.Country != null) { string hc = mContact.PhysicalAddresses.HomeAddress.Country; if (!string.IsNullOrEmpty(hc)) h.CountryOrRegion = hc; }
-                            if (mContact.PhysicalAddresses.HomeAddress.CountryCode != null) { string csd = mContact.PhysicalAddresses.HomeAddress.CountryCode; if (!string.IsNullOrEmpty(csd)) h.CountryOrRegion = h.CountryOrRegion ?? csd; }
+                            if (mContact.PhysicalAddresses.HomeAddress.CountryCode != null) { string hcc = mContact.PhysicalAddresses.HomeAddress.CountryCode; if (!string.IsNullOrEmpty(hcc)) h.CountryOrRegion = h.CountryOrRegion ?? hcc; }
                             if (mContact.PhysicalAddresses.HomeAddress.PostalCode != null) { string hpc = mContact.PhysicalAddresses.HomeAddress.PostalCode; if (!string.IsNullOrEmpty(hpc)) h.PostalCode = hpc; }
                             if (mContact.PhysicalAddresses.HomeAddress.StateOrProvince != null) { string hsp = mContact.PhysicalAddresses.HomeAddress.StateOrProvince; if (!string.IsNullOrEmpty(hsp)) h.State = hsp; }
                             if (mContact.PhysicalAddresses.HomeAddress.Street != null) { string hs = mContact.PhysicalAddresses.HomeAddress.Street; if (!string.IsNullOrEmpty(hs)) h.Street = hs; }
@@ -1714,7 +1714,7 @@ namespace ZenvoTec.Download
                             if (mContact.PhysicalAddresses.WorkAddress.Country != null) { string wcc = mContact.PhysicalAddresses.WorkAddress.Country; if (!string.IsNullOrEmpty(wcc)) w.CountryOrRegion = wcc; }
                             if (mContact.PhysicalAddresses.WorkAddress.PostalCode != null) { string wpc = mContact.PhysicalAddresses.WorkAddress.PostalCode; if (!string.IsNullOrEmpty(wpc)) w.PostalCode = wpc; }
                             if (mContact.PhysicalAddresses.WorkAddress.StateOrProvince != null) { string wps = mContact.PhysicalAddresses.WorkAddress.StateOrProvince; if (!string.IsNullOrEmpty(wps)) w.State = wps; }
-                            if (mContact.PhysicalAddresses.WorkAddress.Street != null) { string wps = mContact.PhysicalAddresses.WorkAddress.Street; if (!string.IsNullOrEmpty(wps)) w.Street = wps; }
+                            if (mContact.PhysicalAddresses.WorkAddress.Street != null) { string ws = mContact.PhysicalAddresses.WorkAddress.Street; if (!string.IsNullOrEmpty(ws)) w.Street = ws; }
                         }
                         //OtherAddress
                         if (mContact.PhysicalAddresses.OtherAddress != null)
