@@ -597,7 +597,7 @@ namespace ZenvoTec.Download
                         try
                         {
                             IEnumerable<FolderInfo> folderenum = currentFolder.EnumerateFolders();
-                            bool match_none = false;
+                            bool found = false;
 
                             foreach (FolderInfo sub_folder in folderenum)
                             {
@@ -605,12 +605,12 @@ namespace ZenvoTec.Download
                                 // the last one enumerated becomes the current folder.
                                 if (sub_folder.DisplayName == path)
                                 {
-                                    match_none = true;
+                                    found = true;
                                     currentFolder = sub_folder;
                                 }
                             }
 
-                            if (!match_none)
+                            if (!found)
                             {
                                 currentFolder = currentFolder.AddSubFolder(path);
                             }
@@ -679,18 +679,18 @@ namespace ZenvoTec.Download
                     try
                     {
                         IEnumerable<FolderInfo> folderenum = currentFolder.EnumerateFolders();
-                        bool match_none = false;
+                        bool found = false;
 
                         foreach (FolderInfo sub_folder in folderenum)
                         {
                             if (sub_folder.DisplayName.ToLower() == path.ToLower())
                             {
-                                match_none = true;
+                                found = true;
                                 currentFolder = sub_folder;
                             }
                         }
 
-                        if (!match_none)
+                        if (!found)
                         {
                             // A segment named "Top-of-Information" forces IPF.Note, and an empty
                             // type is guessed from the segment name. FolderType is one variable
@@ -2463,7 +2463,7 @@ namespace ZenvoTec.Download
                                 // Only the direct children of folderId are searched; folderId then
                                 // moves down one level per segment.
                                 FindFoldersResults folderenum_Reusult = destination_exservices.FindFolders(folderId, new FolderView(Int32.MaxValue));
-                                bool match_none = false;
+                                bool found = false;
 
                                 foreach (Folder sub_folder in folderenum_Reusult)
                                 {
@@ -2484,7 +2484,7 @@ namespace ZenvoTec.Download
 
                                     if (sub_folder.DisplayName.ToLower() == path.ToLower())
                                     {
-                                        match_none = true;
+                                        found = true;
                                         folder = sub_folder;
                                         folderId = sub_folder.Id;
                                     }
@@ -2493,7 +2493,7 @@ namespace ZenvoTec.Download
                                 // As in AddFolder, the folder class chosen for the first created
                                 // segment carries over to deeper segments created in the same
                                 // call.
-                                if (!match_none)
+                                if (!found)
                                 {
                                     if (FolderType == "")
                                     {
