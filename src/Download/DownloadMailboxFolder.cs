@@ -2563,7 +2563,7 @@ namespace ZenvoTec.Download
             string TokanStatus = "Please wait ....";
 
             double timeDiff = 0;
-            DateTime end = DateTime.Now;
+            DateTime now = DateTime.Now;
 
             if (_access_paramiter_temp != null && _access_paramiter_temp._login_type == "MFA")
             {
@@ -2576,7 +2576,7 @@ namespace ZenvoTec.Download
                         TokanStatus = _access_paramiter_temp.currentmailbox + " Tokan Expire Time : " + _access_paramiter_temp.session_expire_time.LocalDateTime.ToString();
                         // If reading the expiry throws, timeDiff stays 0 and the renewal below
                         // runs.
-                        timeDiff = _access_paramiter_temp.session_expire_time.LocalDateTime.Subtract(end).TotalMinutes;
+                        timeDiff = _access_paramiter_temp.session_expire_time.LocalDateTime.Subtract(now).TotalMinutes;
 
                         TokanStatus += " (Minute :" + timeDiff.ToString() + ")";
                     }
@@ -2626,9 +2626,9 @@ namespace ZenvoTec.Download
 
                                         ews_refresh = false;
                                     }
-                                    catch (MsalException WCSexception)
+                                    catch (MsalException msalEx)
                                     {
-                                        labelTokan.Text = "Error acquiring access token: " + WCSexception.Message;
+                                        labelTokan.Text = "Error acquiring access token: " + msalEx.Message;
                                     }
                                 }
                                 catch (Exception ex)
@@ -2680,7 +2680,7 @@ namespace ZenvoTec.Download
                                 string TenantType = "common";
                                 _access_paramiter_temp.Tenant_type = TenantType;
 
-                                IPublicClientApplication result = PublicClientApplicationBuilder
+                                IPublicClientApplication app = PublicClientApplicationBuilder
                                     .CreateWithApplicationOptions(options)
                                     .WithAuthority(AzureCloudInstance.AzurePublic, TenantType, true)
                                     .Build();
@@ -2694,13 +2694,13 @@ namespace ZenvoTec.Download
                                     authResult = _access_paramiter_temp.authResult = _access_paramiter_temp.RefreshAccessToken(_access_paramiter_temp.authResult, _access_paramiter_temp).Result;
                                 }
 
-                                var account = result.GetAccountsAsync().Result;
+                                var account = app.GetAccountsAsync().Result;
 
                                 ews_refresh = false;
                             }
-                            catch (MsalException WCSexception)
+                            catch (MsalException msalEx)
                             {
-                                MessageBox.Show("Error acquiring access token: " + WCSexception.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                MessageBox.Show("Error acquiring access token: " + msalEx.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
 
                             try
@@ -2733,9 +2733,9 @@ namespace ZenvoTec.Download
                                     }
                                 }
                             }
-                            catch (MsalException WCSexception)
+                            catch (MsalException msalEx)
                             {
-                                MessageBox.Show("Error acquiring access token: " + WCSexception.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                MessageBox.Show("Error acquiring access token: " + msalEx.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                         }
                         catch (Exception ex)
@@ -2758,7 +2758,7 @@ namespace ZenvoTec.Download
                         DateTimeOffset time = _access_paramiter_temp.session_expire_time;
 
                         TokanStatus = _access_paramiter_temp.currentmailbox + " Tokan Expire Time : " + _access_paramiter_temp.session_expire_time.LocalDateTime.ToString();
-                        timeDiff = _access_paramiter_temp.session_expire_time.LocalDateTime.Subtract(end).TotalMinutes;
+                        timeDiff = _access_paramiter_temp.session_expire_time.LocalDateTime.Subtract(now).TotalMinutes;
 
                         TokanStatus += " (Minute :" + timeDiff.ToString() + ")";
                     }
@@ -2785,7 +2785,7 @@ namespace ZenvoTec.Download
             string TokanStatus = "Please wait ....";
 
             double timeDiff = 0;
-            DateTime end = DateTime.Now;
+            DateTime now = DateTime.Now;
 
             if (_access_paramiter_temp != null && _access_paramiter_temp._login_type == "MFA")
             {
@@ -2829,9 +2829,9 @@ namespace ZenvoTec.Download
 
                                     ews_refresh = false;
                                 }
-                                catch (MsalException WCSexception)
+                                catch (MsalException msalEx)
                                 {
-                                    labelTokan.Text = "Error acquiring access token: " + WCSexception.Message;
+                                    labelTokan.Text = "Error acquiring access token: " + msalEx.Message;
                                 }
                             }
                             catch (Exception ex)
@@ -2877,7 +2877,7 @@ namespace ZenvoTec.Download
                                 string TenantType = "common";
                                 _access_paramiter_temp.Tenant_type = TenantType;
 
-                                IPublicClientApplication result = PublicClientApplicationBuilder
+                                IPublicClientApplication app = PublicClientApplicationBuilder
                                     .CreateWithApplicationOptions(options)
                                     .WithAuthority(AzureCloudInstance.AzurePublic, TenantType, true)
                                     .Build();
@@ -2891,13 +2891,13 @@ namespace ZenvoTec.Download
                                     authResult = _access_paramiter_temp.authResult = _access_paramiter_temp.RefreshAccessToken(_access_paramiter_temp.authResult, _access_paramiter_temp).Result;
                                 }
 
-                                var account = result.GetAccountsAsync().Result;
+                                var account = app.GetAccountsAsync().Result;
 
                                 ews_refresh = false;
                             }
-                            catch (MsalException WCSexception)
+                            catch (MsalException msalEx)
                             {
-                                MessageBox.Show("Error acquiring access token: " + WCSexception.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                MessageBox.Show("Error acquiring access token: " + msalEx.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
 
                             try
@@ -2925,9 +2925,9 @@ namespace ZenvoTec.Download
                                     }
                                 }
                             }
-                            catch (MsalException WCSexception)
+                            catch (MsalException msalEx)
                             {
-                                MessageBox.Show("Error acquiring access token: " + WCSexception.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                MessageBox.Show("Error acquiring access token: " + msalEx.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                         }
                         catch (Exception ex)
@@ -2951,7 +2951,7 @@ namespace ZenvoTec.Download
                     DateTimeOffset time = _access_paramiter_temp.session_expire_time;
 
                     TokanStatus = _access_paramiter_temp.currentmailbox + " Tokan Expire Time : " + _access_paramiter_temp.session_expire_time.LocalDateTime.ToString();
-                    timeDiff = _access_paramiter_temp.session_expire_time.LocalDateTime.Subtract(end).TotalMinutes;
+                    timeDiff = _access_paramiter_temp.session_expire_time.LocalDateTime.Subtract(now).TotalMinutes;
 
                     TokanStatus += " (Minute :" + timeDiff.ToString() + ")";
                 }
