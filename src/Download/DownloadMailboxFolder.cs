@@ -1133,24 +1133,24 @@ namespace ZenvoTec.Download
                                         }
                                         else if (export_mode == "ics")
                                         {
-                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".ics");
+                                            string exportPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".ics");
 
-                                            meeting.Save(exportemlPath, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
+                                            meeting.Save(exportPath, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
 
                                             _log1.ItemsStatus = "Success";
                                         }
                                         else if (export_mode == "msg")
                                         {
-                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".msg");
+                                            string exportPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".msg");
 
-                                            meeting.Save(exportemlPath, Aspose.Email.Calendar.AppointmentSaveFormat.Msg);
+                                            meeting.Save(exportPath, Aspose.Email.Calendar.AppointmentSaveFormat.Msg);
                                             _log1.ItemsStatus = "Success";
                                         }
                                         else
                                         {
-                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".ics");
+                                            string exportPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".ics");
 
-                                            meeting.Save(exportemlPath, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
+                                            meeting.Save(exportPath, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
 
                                             _log1.ItemsStatus = "Success";
                                         }
@@ -1190,7 +1190,7 @@ namespace ZenvoTec.Download
                                             }
                                         }
 
-                                        Aspose.Email.Mapi.MapiContact message = Aspose.Email.Mapi.MapiContact.FromVCard(LocalSourceItemEMLPath);
+                                        Aspose.Email.Mapi.MapiContact mapiContact = Aspose.Email.Mapi.MapiContact.FromVCard(LocalSourceItemEMLPath);
 
                                         if (export_mode == "pst")
                                         {
@@ -1200,7 +1200,7 @@ namespace ZenvoTec.Download
                                                 {
                                                     // The item is a MapiContact, so it is added with
                                                     // AddMapiMessageItem.
-                                                    currentFolder.AddMapiMessageItem(message);
+                                                    currentFolder.AddMapiMessageItem(mapiContact);
 
                                                     _log1.ItemsStatus = "Success";
                                                 }
@@ -1219,7 +1219,7 @@ namespace ZenvoTec.Download
                                                 {
                                                     // The returned status string is "success" or the
                                                     // error, which the row keeps as its comment.
-                                                    string contactStatus = ImportContactItems(dO365ContactCurrentFolder.Id, message);
+                                                    string contactStatus = ImportContactItems(dO365ContactCurrentFolder.Id, mapiContact);
                                                     _log1.ItemsStatus = contactStatus == "success" ? "Success" : "Error";
                                                     _log1.comments = contactStatus;
                                                 }
@@ -1237,7 +1237,7 @@ namespace ZenvoTec.Download
                                                 // IMAP keeps messages only, so the vCard is appended
                                                 // as the body of a message named after the contact.
                                                 Aspose.Email.MailMessage card = new Aspose.Email.MailMessage();
-                                                card.Subject = message.NameInfo.DisplayName;
+                                                card.Subject = mapiContact.NameInfo.DisplayName;
                                                 card.AddAlternateView(Aspose.Email.AlternateView.CreateAlternateViewFromString(File.ReadAllText(LocalSourceItemEMLPath), Encoding.UTF8, "text/vcard"));
                                                 string exportemlPath = Path.ChangeExtension(LocalSourceItemEMLPath, ".eml");
                                                 Aspose.Email.Mapi.MapiMessage.FromMailMessage(card).Save(exportemlPath, Aspose.Email.SaveOptions.DefaultEml);
@@ -1251,31 +1251,31 @@ namespace ZenvoTec.Download
                                             // File names come from message_counter, so a folder's
                                             // contacts become 1.vcf, 2.vcf and so on in
                                             // SourceFolderPath.
-                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".vcf");
+                                            string exportPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".vcf");
 
-                                            message.Save(exportemlPath, Aspose.Email.Mapi.ContactSaveFormat.VCard);
+                                            mapiContact.Save(exportPath, Aspose.Email.Mapi.ContactSaveFormat.VCard);
 
-                                            _log1.ItemsStatus = "Success"; ;
+                                            _log1.ItemsStatus = "Success";
                                         }
                                         else if (export_mode == "msg")
                                         {
-                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".msg");
+                                            string exportPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".msg");
 
-                                            message.Save(exportemlPath, Aspose.Email.Mapi.ContactSaveFormat.Msg);
+                                            mapiContact.Save(exportPath, Aspose.Email.Mapi.ContactSaveFormat.Msg);
 
                                             _log1.ItemsStatus = "Success";
                                         }
                                         else
                                         {
-                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".vcf");
+                                            string exportPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".vcf");
 
-                                            message.Save(exportemlPath, Aspose.Email.Mapi.ContactSaveFormat.VCard);
+                                            mapiContact.Save(exportPath, Aspose.Email.Mapi.ContactSaveFormat.VCard);
 
                                             _log1.ItemsStatus = "Success"; 
                                         }
 
                                         contact = null;
-                                        _log1.ItemsSubject = message.NameInfo.DisplayName;
+                                        _log1.ItemsSubject = mapiContact.NameInfo.DisplayName;
                                         _log1.ItemsFolder = folderPath;
                                         _log1.DateTime = DateTime.Now;
                                         logger.Write(_log1);
@@ -1392,9 +1392,9 @@ namespace ZenvoTec.Download
                                         }
                                         else if (export_mode == "emlx")
                                         {
-                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".emlx");
+                                            string exportPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".emlx");
 
-                                            msg.Save(exportemlPath, Aspose.Email.SaveOptions.CreateSaveOptions(Aspose.Email.MailMessageSaveType.EmlxFormat));
+                                            msg.Save(exportPath, Aspose.Email.SaveOptions.CreateSaveOptions(Aspose.Email.MailMessageSaveType.EmlxFormat));
 
                                             _log1.ItemsStatus = "Success";
                                         }
@@ -1408,9 +1408,9 @@ namespace ZenvoTec.Download
                                         }
                                         else if (export_mode == "msg")
                                         {
-                                            string exportemlPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".msg");
+                                            string exportPath = PathCombine(SourceFolderPath, message_counter.ToString() + ".msg");
 
-                                            msg.Save(exportemlPath, Aspose.Email.SaveOptions.DefaultMsg);
+                                            msg.Save(exportPath, Aspose.Email.SaveOptions.DefaultMsg);
 
                                             _log1.ItemsStatus = "Success"; 
                                         }
