@@ -295,7 +295,7 @@ namespace ZenvoTec
                 FolderBrowserDialog folderBrowserDialog1 = new FolderBrowserDialog();
                 if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
                 {
-                    destinationPath = folderBrowserDialog1.SelectedPath.ToString();
+                    destinationPath = folderBrowserDialog1.SelectedPath;
                     if (destinationPath != "")
                     {
                         // Every browse creates a new "mailsafe-" subfolder named after the current
@@ -1006,7 +1006,7 @@ namespace ZenvoTec
                                             String vcardPath = PathCombine(Path.GetTempPath(), "contact.vcf");
                                             using (System.IO.FileStream fSource = new System.IO.FileStream(vcardPath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                                             {
-                                                fSource.Write(mail.MimeContent.Content, 0, (Int32)mail.MimeContent.Content.Length);
+                                                fSource.Write(mail.MimeContent.Content, 0, mail.MimeContent.Content.Length);
                                             }
                                             MapiContact contact = MapiContact.FromVCard(vcardPath);
                                             // As for appointments, every mode except pst,
@@ -1086,7 +1086,7 @@ namespace ZenvoTec
 
                                         using (System.IO.FileStream fSource = new System.IO.FileStream(mimepath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                                         {
-                                            fSource.Write(mail.MimeContent.Content, 0, (Int32)mail.MimeContent.Content.Length);
+                                            fSource.Write(mail.MimeContent.Content, 0, mail.MimeContent.Content.Length);
                                         }
 
                                         Aspose.Email.MailMessage message = Aspose.Email.MailMessage.Load(mimepath);
@@ -1203,7 +1203,7 @@ namespace ZenvoTec
                                                 progressBar1.Value = message_counter;
                                                 if (item.Subject != null)
                                                 {
-                                                    prStatus.Text = "Saving Message " + message_counter + "/" + counter + ": ( " + item.Subject.ToString() + " )";
+                                                    prStatus.Text = "Saving Message " + message_counter + "/" + counter + ": ( " + item.Subject + " )";
                                                 }
                                             });
                                         }
@@ -1212,7 +1212,7 @@ namespace ZenvoTec
                                             progressBar1.Value = message_counter;
                                             if (item.Subject != null)
                                             {
-                                                prStatus.Text = "Saving Message " + message_counter + "/" + counter + ": ( " + item.Subject.ToString() + " )";
+                                                prStatus.Text = "Saving Message " + message_counter + "/" + counter + ": ( " + item.Subject + " )";
                                             }
                                         }
                                     }
@@ -2394,7 +2394,7 @@ namespace ZenvoTec
                                         // The new folder becomes the parent for the next segment.
                                         createfolder.Save(folderId);
 
-                                        current_folder = (Microsoft.Exchange.WebServices.Data.Folder)createfolder;
+                                        current_folder = createfolder;
                                         folderId = createfolder.Id;
                                     }
                                 }
@@ -2714,8 +2714,7 @@ namespace ZenvoTec
                                                             // "Notes||| old".
                                                             Regex regex = new Regex(@"([|||]+)(\d+)([|||]+)");
 
-                                                            string result = regex.Replace(folderPath, "($2)");
-                                                            folderPath = result;
+                                                            folderPath = regex.Replace(folderPath, "($2)");
 
                                                             if (export_mode == "pst")
                                                             {

@@ -443,7 +443,7 @@ namespace ZenvoTec.Download
 
                 if ((fldBrowserDlg1.ShowDialog() == DialogResult.OK))
                 {
-                    destinationPath = fldBrowserDlg1.SelectedPath.ToString();
+                    destinationPath = fldBrowserDlg1.SelectedPath;
 
                     if (destinationPath != "")
                     {
@@ -1479,7 +1479,7 @@ namespace ZenvoTec.Download
 
                                             if (item.Subject != null)
                                             {
-                                                prstatus.Text = "Saving Message " + message_counter.ToString() + "/" + counter.ToString() + ": ( " + item.Subject.ToString() + " )";
+                                                prstatus.Text = "Saving Message " + message_counter.ToString() + "/" + counter.ToString() + ": ( " + item.Subject + " )";
 
                                                 ReportingMessage(prstatus.Text, message_counter);
                                             }
@@ -1492,7 +1492,7 @@ namespace ZenvoTec.Download
 
                                         if (item.Subject != null)
                                         {
-                                            prstatus.Text = "Saving Message " + message_counter.ToString() + "/" + counter.ToString() + ": ( " + item.Subject.ToString() + " )";
+                                            prstatus.Text = "Saving Message " + message_counter.ToString() + "/" + counter.ToString() + ": ( " + item.Subject + " )";
 
                                             ReportingMessage(prstatus.Text, message_counter);
                                         }
