@@ -586,21 +586,20 @@ namespace ZenvoTec
         /// </summary>
         private void ColorChangeSelectedTab(Control ctl)
         {
-            foreach (var item in this.splitContainer1.Panel1.Controls)
+            foreach (Control control in this.splitContainer1.Panel1.Controls)
             {
-                Control dd = (Control)item;
-                if (dd == ctl)
+                if (control == ctl)
                 {
-                    dd.BackColor = ActiveColor;
-                    dd.ForeColor = Color.White;
+                    control.BackColor = ActiveColor;
+                    control.ForeColor = Color.White;
                 }
                 else
                 {
-                    dd.BackColor = LeaveColor;
-                    dd.ForeColor = Color.Black;
+                    control.BackColor = LeaveColor;
+                    control.ForeColor = Color.Black;
                     try
                     {
-                        dd.BackgroundImage = null;
+                        control.BackgroundImage = null;
                     }
                     catch
                     {

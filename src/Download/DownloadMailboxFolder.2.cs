@@ -907,7 +907,7 @@ namespace ZenvoTec
                                             PropertySet ps2 = new PropertySet(ItemSchema.MimeContent);
                                             // Only the MIME content is requested, which is all the
                                             // conversion below reads.
-                                            var d = Microsoft.Exchange.WebServices.Data.Appointment.Bind(this.exservices, item.Id, ps2);
+                                            var ewsAppointment = Microsoft.Exchange.WebServices.Data.Appointment.Bind(this.exservices, item.Id, ps2);
 
                                             // One fixed temp file name is reused for every
                                             // appointment. It is overwritten for each item and
@@ -916,7 +916,7 @@ namespace ZenvoTec
 
                                             using (System.IO.FileStream fs = new System.IO.FileStream(icalPath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                                             {
-                                                fs.Write(d.MimeContent.Content, 0, d.MimeContent.Content.Length);
+                                                fs.Write(ewsAppointment.MimeContent.Content, 0, ewsAppointment.MimeContent.Content.Length);
                                             }
 
                                             Aspose.Email.Calendar.Appointment appointment = Aspose.Email.Calendar.Appointment.Load(icalPath);
@@ -980,7 +980,7 @@ namespace ZenvoTec
                                                 appointment.Save(savepath, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
                                             }
 
-                                            d = null;
+                                            ewsAppointment = null;
 
                                             File.Delete(icalPath);
 
@@ -1001,12 +1001,12 @@ namespace ZenvoTec
                                         try
                                         {
                                             PropertySet ps2 = new PropertySet(ItemSchema.MimeContent);
-                                            var mail = Microsoft.Exchange.WebServices.Data.Contact.Bind(this.exservices, item.Id, ps2);
+                                            var ewsContact = Microsoft.Exchange.WebServices.Data.Contact.Bind(this.exservices, item.Id, ps2);
 
                                             String vcardPath = PathCombine(Path.GetTempPath(), "contact.vcf");
                                             using (System.IO.FileStream fSource = new System.IO.FileStream(vcardPath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                                             {
-                                                fSource.Write(mail.MimeContent.Content, 0, mail.MimeContent.Content.Length);
+                                                fSource.Write(ewsContact.MimeContent.Content, 0, ewsContact.MimeContent.Content.Length);
                                             }
                                             MapiContact contact = MapiContact.FromVCard(vcardPath);
                                             // As for appointments, every mode except pst,
@@ -1064,7 +1064,7 @@ namespace ZenvoTec
                                                 String savepath = PathCombine(SourceFolderPath, message_counter + ".vcf");
                                                 contact.Save(savepath, Aspose.Email.Mapi.ContactSaveFormat.VCard);
                                             }
-                                            mail = null;
+                                            ewsContact = null;
                                             File.Delete(vcardPath);
                                             goto loopedn;
                                         }
