@@ -904,10 +904,10 @@ namespace ZenvoTec
                                     {
                                         try
                                         {
-                                            PropertySet ps2 = new PropertySet(ItemSchema.MimeContent);
+                                            PropertySet properties = new PropertySet(ItemSchema.MimeContent);
                                             // Only the MIME content is requested, which is all the
                                             // conversion below reads.
-                                            var ewsAppointment = Microsoft.Exchange.WebServices.Data.Appointment.Bind(this.exservices, item.Id, ps2);
+                                            var ewsAppointment = Microsoft.Exchange.WebServices.Data.Appointment.Bind(this.exservices, item.Id, properties);
 
                                             // One fixed temp file name is reused for every
                                             // appointment. It is overwritten for each item and
@@ -927,7 +927,7 @@ namespace ZenvoTec
                                             // message in the PST or uploaded.
                                             message.AddAlternateView(appointment.RequestApointment());
 
-                                            MapiMessage item1 = MapiMessage.FromMailMessage(message);
+                                            MapiMessage msg = MapiMessage.FromMailMessage(message);
                                             // Every mode except pst, office365, imap and msg,
                                             // including eml, html, pdf and mbox, writes an .ics
                                             // file named after the item number, for example 7.ics.
@@ -935,7 +935,7 @@ namespace ZenvoTec
                                             {
                                                 if (currentFolder != null)
                                                 {
-                                                    currentFolder.AddMessage(item1);
+                                                    currentFolder.AddMessage(msg);
                                                 }
                                             }
                                             else if (export_mode == "office365")
@@ -944,7 +944,7 @@ namespace ZenvoTec
                                                 {
                                                     try
                                                     {
-                                                        ImportAppointmentItems(dO365CalendarCurrentFolder.Id, item1);
+                                                        ImportAppointmentItems(dO365CalendarCurrentFolder.Id, msg);
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -959,7 +959,7 @@ namespace ZenvoTec
                                                     // IMAP keeps messages only, so the meeting
                                                     // request is appended as one.
                                                     String mimepath = PathCombine(Path.GetTempPath(), "appointment.eml");
-                                                    item1.Save(mimepath, Aspose.Email.SaveOptions.DefaultEml);
+                                                    msg.Save(mimepath, Aspose.Email.SaveOptions.DefaultEml);
                                                     ImapImportMailItems(mimepath);
                                                     File.Delete(mimepath);
                                                 }
@@ -1000,8 +1000,8 @@ namespace ZenvoTec
 
                                         try
                                         {
-                                            PropertySet ps2 = new PropertySet(ItemSchema.MimeContent);
-                                            var ewsContact = Microsoft.Exchange.WebServices.Data.Contact.Bind(this.exservices, item.Id, ps2);
+                                            PropertySet properties = new PropertySet(ItemSchema.MimeContent);
+                                            var ewsContact = Microsoft.Exchange.WebServices.Data.Contact.Bind(this.exservices, item.Id, properties);
 
                                             String vcardPath = PathCombine(Path.GetTempPath(), "contact.vcf");
                                             using (System.IO.FileStream fSource = new System.IO.FileStream(vcardPath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
@@ -1076,8 +1076,8 @@ namespace ZenvoTec
                                     try
                                     {
                                         #region [============Download Mail Item ============================]
-                                        PropertySet ps2 = new PropertySet(ItemSchema.MimeContent);
-                                        var mail = Microsoft.Exchange.WebServices.Data.Item.Bind(this.exservices, item.Id, ps2);
+                                        PropertySet properties = new PropertySet(ItemSchema.MimeContent);
+                                        var mail = Microsoft.Exchange.WebServices.Data.Item.Bind(this.exservices, item.Id, properties);
                                         // The path is also stored in LocalSourceItemEMLPath so
                                         // that ImportMailItems uploads these same MIME bytes. The
                                         // file must still exist when that runs, which is why it is
@@ -1091,13 +1091,13 @@ namespace ZenvoTec
 
                                         Aspose.Email.MailMessage message = Aspose.Email.MailMessage.Load(mimepath);
 
-                                        MapiMessage item1 = MapiMessage.FromMailMessage(message);
+                                        MapiMessage msg = MapiMessage.FromMailMessage(message);
 
                                         if (export_mode == "pst")
                                         {
                                             if (currentFolder != null)
                                             {
-                                                currentFolder.AddMessage(item1);
+                                                currentFolder.AddMessage(msg);
                                             }
                                         }
                                         else if (export_mode == "office365")
@@ -1106,7 +1106,7 @@ namespace ZenvoTec
                                             {
                                                 try
                                                 {
-                                                    ImportMailItems(dO365CurrentFolder.Id, item1);
+                                                    ImportMailItems(dO365CurrentFolder.Id, msg);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -1134,34 +1134,34 @@ namespace ZenvoTec
                                         else if (export_mode == "eml")
                                         {
                                             String savepath = PathCombine(SourceFolderPath, message_counter + ".eml");
-                                            item1.Save(savepath, Aspose.Email.SaveOptions.DefaultEml);
+                                            msg.Save(savepath, Aspose.Email.SaveOptions.DefaultEml);
                                         }
                                         else if (export_mode == "emlx")
                                         {
                                             String savepath = PathCombine(SourceFolderPath, message_counter + ".emlx");
-                                            item1.Save(savepath, SaveOptions.CreateSaveOptions(Aspose.Email.MailMessageSaveType.EmlxFormat));
+                                            msg.Save(savepath, SaveOptions.CreateSaveOptions(Aspose.Email.MailMessageSaveType.EmlxFormat));
                                         }
                                         else if (export_mode == "vcf")
                                         {
                                             String savepath = PathCombine(SourceFolderPath, message_counter + ".eml");
-                                            item1.Save(savepath, SaveOptions.DefaultEml);
+                                            msg.Save(savepath, SaveOptions.DefaultEml);
                                         }
                                         else if (export_mode == "msg")
                                         {
                                             String savepath = PathCombine(SourceFolderPath, message_counter + ".msg");
-                                            item1.Save(savepath, Aspose.Email.SaveOptions.DefaultMsg);
+                                            msg.Save(savepath, Aspose.Email.SaveOptions.DefaultMsg);
                                         }
                                         else if (export_mode == "html")
                                         {
                                             String savepath = PathCombine(SourceFolderPath, message_counter + ".html");
-                                            item1.Save(savepath, Aspose.Email.SaveOptions.DefaultHtml);
+                                            msg.Save(savepath, Aspose.Email.SaveOptions.DefaultHtml);
                                         }
                                         else if (export_mode == "pdf")
                                         {
                                             try
                                             {
                                                 String savepath = PathCombine(SourceFolderPath, message_counter + ".pdf");
-                                                pdfcreator.CreatePDFFromHTMLFile(item1, savepath);
+                                                pdfcreator.CreatePDFFromHTMLFile(msg, savepath);
                                             }
                                             catch
                                             {
@@ -1259,7 +1259,7 @@ namespace ZenvoTec
 
                 if (System.IO.File.Exists(eml_path))
                 {
-                    Microsoft.Exchange.WebServices.Data.EmailMessage email2 = new Microsoft.Exchange.WebServices.Data.EmailMessage(destination_exservices);
+                    Microsoft.Exchange.WebServices.Data.EmailMessage emailMessage = new Microsoft.Exchange.WebServices.Data.EmailMessage(destination_exservices);
 
                     using (System.IO.FileStream fSource = new System.IO.FileStream(eml_path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                     {
@@ -1282,19 +1282,19 @@ namespace ZenvoTec
 
 
                         // The MIME bytes are passed on unchanged and labelled UTF-8.
-                        email2.MimeContent = new Microsoft.Exchange.WebServices.Data.MimeContent("UTF-8", buffer);
+                        emailMessage.MimeContent = new Microsoft.Exchange.WebServices.Data.MimeContent("UTF-8", buffer);
                         fSource.Close();
                     }
 
                     ExtendedPropertyDefinition PidTagMessageFlags = new ExtendedPropertyDefinition(0x0E07, Microsoft.Exchange.WebServices.Data.MapiPropertyType.Integer);
                     // The source delivery time is copied into 0x0E06 so the uploaded item carries
                     // it. The flags property is set to 1 on every upload.
-                    email2.SetExtendedProperty(new ExtendedPropertyDefinition(0x0E06, Microsoft.Exchange.WebServices.Data.MapiPropertyType.SystemTime), message.DeliveryTime);
-                    email2.SetExtendedProperty(PidTagMessageFlags, 1);
+                    emailMessage.SetExtendedProperty(new ExtendedPropertyDefinition(0x0E06, Microsoft.Exchange.WebServices.Data.MapiPropertyType.SystemTime), message.DeliveryTime);
+                    emailMessage.SetExtendedProperty(PidTagMessageFlags, 1);
 
                     try
                     {
-                        email2.Save(folder);
+                        emailMessage.Save(folder);
                     }
                     catch (Exception ex)
                     {
