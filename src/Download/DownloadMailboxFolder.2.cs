@@ -987,10 +987,10 @@ namespace ZenvoTec
                                             // Both the success path and the failure path jump past
                                             // the mail section, so an appointment that fails is
                                             // not tried again as mail.
-                                            goto loopedn;
+                                            goto loopend;
                                         }
                                         catch { }
-                                        goto loopedn;
+                                        goto loopend;
                                     }
                                     #endregion
 
@@ -1066,10 +1066,10 @@ namespace ZenvoTec
                                             }
                                             ewsContact = null;
                                             File.Delete(vcardPath);
-                                            goto loopedn;
+                                            goto loopend;
                                         }
                                         catch { }
-                                        goto loopedn;
+                                        goto loopend;
                                     }
                                     #endregion
 
@@ -1191,7 +1191,7 @@ namespace ZenvoTec
 
                                 // Both item branches jump here, so the progress and status update
                                 // runs for every item whatever its outcome.
-                                loopedn:
+                                loopend:
 
                                     try
                                     {
